@@ -105,10 +105,10 @@ namespace TreiberLutscher
             try
             {
                 // Connect to Windows Update Session via COM interop
-                Type t = Type.GetTypeFromProgID("Microsoft.Update.Session");
+                Type sessionType = Type.GetTypeFromProgID("Microsoft.Update.Session");
                 // GetTypeFromProgID returns null when the ProgID is not registered, for example
                 // off Windows. In that case this phase prints an error and the scan continues.
-                if (t == null)
+                if (sessionType == null)
                 {
                     Console.ForegroundColor = ConsoleColor.Red;
                     Console.WriteLine("    [!] Could not load Windows Update COM API.");
@@ -118,7 +118,7 @@ namespace TreiberLutscher
 
                 // The session is created through its ProgID at runtime, so no interop assembly is
                 // referenced and every member below is resolved by the dynamic binder.
-                dynamic uSession = Activator.CreateInstance(t);
+                dynamic uSession = Activator.CreateInstance(sessionType);
                 dynamic uSearcher = uSession.CreateUpdateSearcher();
                 
                 Console.ForegroundColor = ConsoleColor.DarkGray;
